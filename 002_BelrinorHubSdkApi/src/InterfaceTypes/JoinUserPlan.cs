@@ -1,0 +1,11 @@
+namespace Belrinor.Hub.Sdk.Api.InterfaceTypes
+{
+    /// <summary>
+    /// Link to a user plan, by id and with the plan object included.
+    /// </summary>
+    public class JoinUserPlan
+    {
+        public int dbUserPlanId { get; set; }
+        public UserPlan DbUserPlan { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Belrinor.Hub.Sdk.Common.Exceptions
+{
+    /// <summary>
+    /// Carries a message only; no inner exception or response is kept.
+    /// </summary>
+    public class HubfileInfoNotAvailableException : Exception
+    {
+        public HubfileInfoNotAvailableException(string message) : base(message)
+        {
+        }
+    }
+}
