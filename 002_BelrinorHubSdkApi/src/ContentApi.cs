@@ -17,6 +17,7 @@ using Belrinor.Hub.Sdk.Api.Helpers;
 using Belrinor.Hub.Sdk.Common;
 using Belrinor.Hub.Sdk.Common.Exceptions;
 using Belrinor.Hub.Sdk.Common.Helpers;
+using EnumerationOptions = Belrinor.Hub.Sdk.Api.Helpers.EnumerationOptions;
 
 
 namespace Belrinor.Hub.Sdk.Api

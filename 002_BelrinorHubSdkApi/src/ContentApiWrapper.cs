@@ -17,7 +17,7 @@ namespace Belrinor.Hub.Sdk.Api
     /// </summary>
     public class ContentApiWrapper
     {
-        private Belrinor.Hub.Sdk.Common.Settings _settings;
+        private Settings _settings;
         
         ContentApi _api;
         /// <summary>
@@ -27,7 +27,7 @@ namespace Belrinor.Hub.Sdk.Api
         private ContentApiWrapper()
         { }
 
-        public ContentApiWrapper(Belrinor.Hub.Sdk.Common.Settings configSettings)
+        public ContentApiWrapper(Settings configSettings)
         {
             // Null settings fail here rather than later inside the first request.
             _settings = configSettings ?? throw new ArgumentNullException("configSettings");

@@ -15,5 +15,7 @@ namespace Belrinor.Hub.Sdk.Api
         public string OcpApimSubscriptionKey { get; set; }
         public string OAuthHostName { get; set; }
         public string[] Scopes { get; set; }        
+        public string LocalApiHostName { get; set; }
+        public int LocalApiHostPort { get; set; }
     }
 }

@@ -15,106 +15,91 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe void * EncodePointer ( void * _Ptr ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void _invalid_parameter_noinfo_noreturn ( ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("KERNEL32.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int WideCharToMultiByte ( uint p0 , uint p1 , char * p2 , int p3 , sbyte * p4 , int p5 , sbyte * p6 , int * p7 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void _CxxThrowException ( void * p0 , _s__ThrowInfo * p1 ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void * AllocateArray ( ulong p0 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __ExceptionPtrDestroy ( void * p0 ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void delete ( void * p0 , ulong p1 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __std_exception_copy ( __std_exception_data * p0 , __std_exception_data * p1 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void ReportNativeError ( sbyte * p0 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("MSVCP140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __ExceptionPtrCopy ( void * p0 , void * p1 ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void * @new ( ulong p0 ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DeleteArray ( void * p0 , ulong p1 ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DeleteArray ( void * p0 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __std_exception_destroy ( __std_exception_data * p0 ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void * _getFiberPtrId ( ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit ( ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("KERNEL32.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep ( uint p0 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void abort ( ) ;
 
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig|System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void __security_init_cookie ( ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __FrameUnwindFilter ( _EXCEPTION_POINTERS * p0 ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void * * __current_exception_context ( ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("ucrtbase.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern void terminate ( ) ;
 
-    [System.Runtime.InteropServices.DllImport("", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+    [System.Runtime.InteropServices.DllImport("VCRUNTIME140.dll", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void * * __current_exception ( ) ;
 
@@ -297,7 +282,7 @@ internal partial class Module1
         aah(( msclr.cn * )self);
     }
     
-    internal static unsafe STTWrapper.ConnectionState GetConnectionState ( SpeechRecognizerWrapper * self )
+    internal static unsafe Belrinor.Hub.Speech.STT.Client.Model.ConnectionState GetConnectionState ( SpeechRecognizerWrapper * self )
     {
         return GetRecognizerFromRoot(( ea * )*(long*)self).GetConnectionState();
     }

@@ -1,4 +1,3 @@
-using Belrinor.Hub.Sdk.Api.Apis;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

@@ -1,4 +1,3 @@
-using Belrinor.Hub.Sdk.Api.Apis;
 using Belrinor.Hub.Sdk.Api.Helpers;
 using Belrinor.Hub.Sdk.Common.Exceptions;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using Belrinor.Hub.Sdk.Api.Apis;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Belrinor.Hub.Sdk.Common.Model;
 using Newtonsoft.Json.Converters;
 
 namespace Belrinor.Hub.Sdk.Api.InterfaceTypes

@@ -1,4 +1,4 @@
-namespace Belrinor.Hub.Sdk.Api.InterfaceTypes
+namespace Belrinor.Hub.Sdk.Common.Model
 {
     /// <summary>
     /// Link to a user plan, by id and with the plan object included.

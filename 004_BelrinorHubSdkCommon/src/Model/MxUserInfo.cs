@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Belrinor.Hub.Sdk.Api.InterfaceTypes
+namespace Belrinor.Hub.Sdk.Common.Model
 {
     /// <summary>
     /// Account info for a Hub user and its linked plans.
