@@ -1,0 +1,98 @@
+using Belrinor.Hub.Sdk.Common.Exceptions;
+using Belrinor.Hub.Sdk.OpenIdConnectAuth;
+using Xunit;
+
+namespace Belrinor.Hub.Sdk.Tests;
+
+[Collection("stand-in")]
+public class SignInTests
+{
+    readonly StandIn _hub;
+
+    public SignInTests(StandIn hub) => _hub = hub;
+
+    [Fact]
+    public async Task LoginGivesATokenSilentlyUntilLogout()
+    {
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
+
+        Assert.True(await provider.Login(StandIn.LoginAs("ann")));
+        var token = await provider.GetToken();
+        Assert.False(string.IsNullOrEmpty(token));
+        Assert.Equal(token, await provider.GetToken());
+        Assert.True(await provider.GetIsAutoLoginActive());
+
+        await provider.Logout();
+        Assert.False(await provider.GetIsAutoLoginActive());
+        Assert.Equal(string.Empty, await provider.GetToken());
+    }
+
+    [Fact]
+    public async Task ASetTokenIsReturnedUntilLogout()
+    {
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
+
+        await provider.SetToken("given-token");
+        Assert.Equal("given-token", await provider.GetToken());
+
+        await provider.Logout();
+        Assert.Equal(string.Empty, await provider.GetToken());
+    }
+
+    [Fact]
+    public async Task TheOverrideScopeIsRequestedAtTheNextSignInAndFromConfigRestoresTheConfiguredOne()
+    {
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
+        var requested = new List<Uri>();
+
+        provider.SetOverrideScope(BelrinorHubOpenIdConnectAuthenticationProvider.eScope.VegasContentApp);
+        Assert.True(await provider.Login(StandIn.LoginAs("bea", requested)));
+        await provider.Logout();
+        provider.SetOverrideScope(BelrinorHubOpenIdConnectAuthenticationProvider.eScope.FromConfig);
+        Assert.True(await provider.Login(StandIn.LoginAs("bea", requested)));
+
+        Assert.Contains("vegas.content", Uri.UnescapeDataString(requested[0].Query));
+        Assert.Contains("core.userdetail", Uri.UnescapeDataString(requested[0].Query));
+        Assert.DoesNotContain("hub/content.read", Uri.UnescapeDataString(requested[0].Query));
+        Assert.Contains("hub/content.read", Uri.UnescapeDataString(requested[1].Query));
+        Assert.DoesNotContain("vegas.content", Uri.UnescapeDataString(requested[1].Query));
+    }
+
+    [Fact]
+    public async Task UserInfoPlansAndTheAutoLoginUrlAreTheSignedInUsers()
+    {
+        var (provider, _) = await _hub.SignIn("cem");
+
+        var info = await provider.GetUserInfo();
+        var plans = await provider.GetPlans();
+        var link = await provider.GetAutoLoginUrl("product-7");
+
+        Assert.Equal("cem", info.Name);
+        Assert.Equal("Free", Assert.Single(plans).Name);
+        Assert.Equal(Common.Model.CategoryType.Media, plans[0].ContentCategory);
+        Assert.Equal(_hub.Host, link.Authority);
+        Assert.Contains("product=product-7", link.Query);
+    }
+
+    [Fact]
+    public async Task AFailingSignInPageLeavesTheUserSignedOut()
+    {
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
+
+        Assert.False(await provider.Login((_, _, _) => throw new HttpRequestException("the page failed")));
+
+        Assert.False(await provider.GetIsAutoLoginActive());
+        Assert.Equal(string.Empty, await provider.GetToken());
+    }
+
+    [Fact]
+    public async Task UserInfoWithATokenTheHubDoesNotKnowIsRefused()
+    {
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
+        await provider.SetToken("unknown-token");
+
+        var ex = await Assert.ThrowsAsync<MxHubApiException>(() => provider.GetUserInfo());
+
+        Assert.Equal(System.Net.HttpStatusCode.Unauthorized, ex.StatusCode);
+    }
+}
