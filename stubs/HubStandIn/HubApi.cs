@@ -179,6 +179,8 @@ static class HubApi
 
         On(app, "POST", "v0/api/Collection/create", r =>
         {
+            if (string.IsNullOrEmpty(r.Q("name")))
+                return Results.Json(new { Response = "-1" }); // nothing was created
             var now = DateTime.UtcNow;
             var collection = new Collection { Id = r.Store.NextId(), Name = r.Q("name"), Created = now, Changed = now };
             r.User.Collections[collection.Id] = collection;
@@ -208,6 +210,8 @@ static class HubApi
 
         On(app, "POST", "v0/api/collectionset/create", r =>
         {
+            if (string.IsNullOrEmpty(r.Q("name")))
+                return Results.Json(new { Response = "-1" });
             var now = DateTime.UtcNow;
             var set = new CollectionSet { Id = r.Store.NextId(), Name = r.Q("name"), Created = now, Changed = now };
             r.User.CollectionSets[set.Id] = set;
@@ -414,8 +418,8 @@ static class HubApi
     static HashSet<int> Ancestors(User user, int setId)
     {
         var found = new HashSet<int>();
-        for (var next = new Queue<int>(new[] { setId }); next.Count > 0;)
-            foreach (var parent in user.CollectionSets.Values.Where(s => s.ChildSets.Contains(next.Dequeue())))
+        for (var next = new Queue<int>(new[] { setId }); next.TryDequeue(out var child);)
+            foreach (var parent in user.CollectionSets.Values.Where(s => s.ChildSets.Contains(child)))
                 if (found.Add(parent.Id))
                     next.Enqueue(parent.Id);
         return found;
