@@ -140,15 +140,7 @@ static class HubApi
         foreach (var p in new[] { "v0/api", "api" })
         {
             On(app, "POST", p + "/Collection/rename/{id:int}", r => Rename(r, r.User.Collections.GetValueOrDefault(r.Id)));
-            On(app, "GET", p + "/Collection/getcollectionpage", r =>
-            {
-                IEnumerable<Collection> items = r.User.Collections.Values;
-                var parent = r.QInt("parentCollectionSetId");
-                if (parent >= 0)
-                    items = r.User.CollectionSets.TryGetValue(parent, out var set) ? items.Where(col => set.Collections.Contains(col.Id)) : Enumerable.Empty<Collection>();
-                items = Sort(items, r, col => col.Name, col => col.Created, col => col.Changed, col => col.Id);
-                return Results.Json(Page(items, r).ToDictionary(col => col.Id, col => CollectionJson(r.User, col)));
-            });
+            On(app, "GET", p + "/Collection/getcollectionpage", r => FolderPage(r, r.User.Collections, set => set.Collections, col => CollectionJson(r.User, col)));
             On(app, "DELETE", p + "/collection/delete/{id:int}", r =>
             {
                 if (!r.User.Collections.Remove(r.Id))
@@ -157,15 +149,7 @@ static class HubApi
                     set.Collections.Remove(r.Id);
                 return Results.Ok();
             });
-            On(app, "GET", p + "/collectionset/getcollectionsetpage", r =>
-            {
-                IEnumerable<CollectionSet> items = r.User.CollectionSets.Values;
-                var parent = r.QInt("parentCollectionSetId");
-                if (parent >= 0)
-                    items = r.User.CollectionSets.TryGetValue(parent, out var set) ? items.Where(s => set.ChildSets.Contains(s.Id)) : Enumerable.Empty<CollectionSet>();
-                items = Sort(items, r, s => s.Name, s => s.Created, s => s.Changed, s => s.Id);
-                return Results.Json(Page(items, r).ToDictionary(s => s.Id, s => SetJson(r.User, s)));
-            });
+            On(app, "GET", p + "/collectionset/getcollectionsetpage", r => FolderPage(r, r.User.CollectionSets, set => set.ChildSets, set => SetJson(r.User, set)));
             On(app, "DELETE", p + "/collectionset/delete/{id:int}", r =>
             {
                 if (!r.User.CollectionSets.Remove(r.Id))
@@ -366,10 +350,19 @@ static class HubApi
         return items.Skip((page - 1) * size).Take(size);
     }
 
-    static IEnumerable<T> Sort<T>(IEnumerable<T> items, Req r, Func<T, string> name, Func<T, DateTime> created, Func<T, DateTime> changed, Func<T, int> id)
+    /// <summary>
+    /// A page of collections or collection sets, those in parentCollectionSetId's set when it is
+    /// given, sorted as sortBy and sorting name.
+    /// </summary>
+    static IResult FolderPage<T>(Req r, Dictionary<int, T> all, Func<CollectionSet, List<int>> inSet, Func<T, object> json) where T : Folder
     {
-        Func<T, object> key = r.Q("sortBy") switch { "NAME" => x => name(x), "CREATIONDATE" => x => created(x), "UPLOADDATE" => x => changed(x), _ => x => id(x) };
-        return r.Q("sorting") == "DESC" ? items.OrderByDescending(key) : items.OrderBy(key);
+        IEnumerable<T> items = all.Values;
+        var parent = r.QInt("parentCollectionSetId");
+        if (parent >= 0)
+            items = r.User.CollectionSets.TryGetValue(parent, out var set) ? items.Where(x => inSet(set).Contains(x.Id)) : Enumerable.Empty<T>();
+        Func<T, object> key = r.Q("sortBy") switch { "NAME" => x => x.Name, "CREATIONDATE" => x => x.Created, "UPLOADDATE" => x => x.Changed, _ => x => x.Id };
+        items = r.Q("sorting") == "DESC" ? items.OrderByDescending(key) : items.OrderBy(key);
+        return Results.Json(Page(items, r).ToDictionary(x => x.Id, json));
     }
 
     static IResult StartUpload(Content x, long length)
@@ -394,7 +387,7 @@ static class HubApi
         return Results.Json(new { ContentSyncTime = x.ContentSync, DataSyncTime = x.DataSync });
     }
 
-    static IResult Rename(Req r, dynamic item)
+    static IResult Rename(Req r, Folder item)
     {
         if (item == null || string.IsNullOrEmpty(r.Q("name")))
             return Results.NotFound();

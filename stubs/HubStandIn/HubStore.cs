@@ -121,19 +121,23 @@ public record Keyword(int Id, string Name);
 
 public record Entry(int ContentId, string NameAlias, double ClipStart, double ClipEnd);
 
-public class Collection
+/// <summary>
+/// What collections and collection sets have alike.
+/// </summary>
+public abstract class Folder
 {
     public int Id;
     public string Name;
     public DateTime Created, Changed;
+}
+
+public class Collection : Folder
+{
     public readonly List<Entry> Entries = new();
 }
 
-public class CollectionSet
+public class CollectionSet : Folder
 {
-    public int Id;
-    public string Name;
-    public DateTime Created, Changed;
     public readonly List<int> Collections = new();
     public readonly List<int> ChildSets = new();
 }
