@@ -141,23 +141,9 @@ static class HubApi
         {
             On(app, "POST", p + "/Collection/rename/{id:int}", r => Rename(r, r.User.Collections.GetValueOrDefault(r.Id)));
             On(app, "GET", p + "/Collection/getcollectionpage", r => FolderPage(r, r.User.Collections, set => set.Collections, col => CollectionJson(r.User, col)));
-            On(app, "DELETE", p + "/collection/delete/{id:int}", r =>
-            {
-                if (!r.User.Collections.Remove(r.Id))
-                    return Results.NotFound();
-                foreach (var set in r.User.CollectionSets.Values)
-                    set.Collections.Remove(r.Id);
-                return Results.Ok();
-            });
+            On(app, "DELETE", p + "/collection/delete/{id:int}", r => DeleteFolder(r, r.User.Collections, set => set.Collections));
             On(app, "GET", p + "/collectionset/getcollectionsetpage", r => FolderPage(r, r.User.CollectionSets, set => set.ChildSets, set => SetJson(r.User, set)));
-            On(app, "DELETE", p + "/collectionset/delete/{id:int}", r =>
-            {
-                if (!r.User.CollectionSets.Remove(r.Id))
-                    return Results.NotFound();
-                foreach (var set in r.User.CollectionSets.Values)
-                    set.ChildSets.Remove(r.Id);
-                return Results.Ok();
-            });
+            On(app, "DELETE", p + "/collectionset/delete/{id:int}", r => DeleteFolder(r, r.User.CollectionSets, set => set.ChildSets));
             On(app, "POST", p + "/collectionset/rename/{id:int}", r => Rename(r, r.User.CollectionSets.GetValueOrDefault(r.Id)));
         }
 
@@ -363,6 +349,18 @@ static class HubApi
         Func<T, object> key = r.Q("sortBy") switch { "NAME" => x => x.Name, "CREATIONDATE" => x => x.Created, "UPLOADDATE" => x => x.Changed, _ => x => x.Id };
         items = r.Q("sorting") == "DESC" ? items.OrderByDescending(key) : items.OrderBy(key);
         return Results.Json(Page(items, r).ToDictionary(x => x.Id, json));
+    }
+
+    /// <summary>
+    /// Deletes a collection or collection set and takes it out of the sets that held it.
+    /// </summary>
+    static IResult DeleteFolder<T>(Req r, Dictionary<int, T> all, Func<CollectionSet, List<int>> inSet)
+    {
+        if (!all.Remove(r.Id))
+            return Results.NotFound();
+        foreach (var set in r.User.CollectionSets.Values)
+            inSet(set).Remove(r.Id);
+        return Results.Ok();
     }
 
     static IResult StartUpload(Content x, long length)
