@@ -17,14 +17,17 @@ Log.Instance.Info("example started");
 Console.WriteLine($"log: {File.ReadLines(ConfigSettings.Instance.LogFilePath).Last()}");
 
 // 1. Sign in through the provider; the sign-in page follows the authorize URI to its redirect.
-var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(new Belrinor.Hub.Sdk.OpenIdConnectAuth.Settings
+// The token cache file lies under the example's build folder.
+var authSettings = new Belrinor.Hub.Sdk.OpenIdConnectAuth.Settings
 {
     ApiHostName = host,
     Authority = $"https://{host}/tfp/example.tenant/B2C_1_signin",
     ClientId = "6f1c2a40-0000-4000-8000-000000000002",
     RedirectUrl = "https://localhost/signin-callback",
     Scopes = new[] { "https://identity.example/hub/content.read" },
-});
+    UserTokenCacheFilePath = Path.Combine(AppContext.BaseDirectory, "token-cache", "tokens.bin"),
+};
+var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(authSettings);
 ExternalWebLogin.UserLogin signInPage = async (authorize, redirect, cancellationToken) =>
 {
     using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
@@ -188,7 +191,8 @@ Console.WriteLine($"after destroy: {held.GetConnectionState()}");
 Marshal.FreeHGlobal(native);
 NativeHost.UseTokenManager();
 
-// Sign out.
+// A second provider with the same cache file, as after a restart; then sign out.
+Console.WriteLine($"second provider, auto-login active from the cache file: {await new BelrinorHubOpenIdConnectAuthenticationProvider(authSettings).GetIsAutoLoginActive()}");
 await provider.Logout();
 Console.WriteLine($"signed out, token: \"{await provider.GetToken()}\", auto-login active: {await provider.GetIsAutoLoginActive()}");
 

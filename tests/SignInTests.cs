@@ -28,6 +28,40 @@ public class SignInTests
     }
 
     [Fact]
+    public async Task TheCacheFileBringsTheSignInBackAfterARestartUntilLogout()
+    {
+        var settings = _hub.AuthSettings();
+        settings.UserTokenCacheFilePath = Path.Combine(Path.GetTempPath(), "hub-tests", Guid.NewGuid().ToString("N"), "tokens.bin");
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(settings);
+        Assert.True(await provider.Login(StandIn.LoginAs("dan")));
+        var token = await provider.GetToken();
+
+        var restarted = new BelrinorHubOpenIdConnectAuthenticationProvider(settings);
+        Assert.True(await restarted.GetIsAutoLoginActive());
+        Assert.Equal(token, await restarted.GetToken());
+        Assert.DoesNotContain(token, System.Text.Encoding.Latin1.GetString(File.ReadAllBytes(settings.UserTokenCacheFilePath)));
+
+        await restarted.Logout();
+        Assert.False(await new BelrinorHubOpenIdConnectAuthenticationProvider(settings).GetIsAutoLoginActive());
+    }
+
+    [Fact]
+    public async Task ADamagedCacheFileLeavesTheCacheBlank()
+    {
+        var settings = _hub.AuthSettings();
+        settings.UserTokenCacheFilePath = Path.Combine(Path.GetTempPath(), "hub-tests", Guid.NewGuid().ToString("N"), "tokens.bin");
+        Assert.True(await new BelrinorHubOpenIdConnectAuthenticationProvider(settings).Login(StandIn.LoginAs("eve")));
+        var bytes = File.ReadAllBytes(settings.UserTokenCacheFilePath);
+        bytes[^1] ^= 1;
+        File.WriteAllBytes(settings.UserTokenCacheFilePath, bytes);
+
+        var restarted = new BelrinorHubOpenIdConnectAuthenticationProvider(settings);
+
+        Assert.False(await restarted.GetIsAutoLoginActive());
+        Assert.Equal(string.Empty, await restarted.GetToken());
+    }
+
+    [Fact]
     public async Task ASetTokenIsReturnedUntilLogout()
     {
         var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
