@@ -28,6 +28,18 @@ public class SignInTests
     }
 
     [Fact]
+    public async Task LoginSignsInAgainWhenTheCachedSignInCanNotBeRefreshed()
+    {
+        var provider = new BelrinorHubOpenIdConnectAuthenticationProvider(_hub.AuthSettings());
+        Assert.True(await provider.Login(StandIn.LoginAs("fay")));
+        _hub.Store.RevokeRefreshTokens("fay");
+        provider.SetOverrideScope(BelrinorHubOpenIdConnectAuthenticationProvider.eScope.VegasContentApp);
+
+        Assert.True(await provider.Login(StandIn.LoginAs("fay")));
+        Assert.True(await provider.GetIsAutoLoginActive());
+    }
+
+    [Fact]
     public async Task TheCacheFileBringsTheSignInBackAfterARestartUntilLogout()
     {
         var settings = _hub.AuthSettings();
@@ -43,6 +55,22 @@ public class SignInTests
 
         await restarted.Logout();
         Assert.False(await new BelrinorHubOpenIdConnectAuthenticationProvider(settings).GetIsAutoLoginActive());
+    }
+
+    [Fact]
+    public async Task ACacheFileNamedWithoutAFolderIsKeptInTheWorkingFolder()
+    {
+        var settings = _hub.AuthSettings();
+        settings.UserTokenCacheFilePath = "tokens-" + Guid.NewGuid().ToString("N") + ".bin";
+        try
+        {
+            Assert.True(await new BelrinorHubOpenIdConnectAuthenticationProvider(settings).Login(StandIn.LoginAs("gus")));
+            Assert.True(await new BelrinorHubOpenIdConnectAuthenticationProvider(settings).GetIsAutoLoginActive());
+        }
+        finally
+        {
+            File.Delete(settings.UserTokenCacheFilePath);
+        }
     }
 
     [Fact]

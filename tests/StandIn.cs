@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Sockets;
 using Belrinor.Hub.Sdk.OpenIdConnectAuth;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Belrinor.Hub.Sdk.Tests;
@@ -27,6 +28,8 @@ public sealed class StandIn : IAsyncLifetime
     }
 
     public async Task DisposeAsync() => await _app.DisposeAsync();
+
+    public HubStandIn.HubStore Store => _app.Services.GetRequiredService<HubStandIn.HubStore>();
 
     public OpenIdConnectAuth.Settings AuthSettings() => new()
     {

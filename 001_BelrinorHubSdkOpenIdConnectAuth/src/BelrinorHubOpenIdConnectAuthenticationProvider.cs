@@ -120,9 +120,16 @@ namespace Belrinor.Hub.Sdk.OpenIdConnectAuth
                 var result = (await _app.GetAccountsAsync()).ToList();
                 if (result.Any())
                 {
-                    // Other MSAL failures are not caught here and reach the catch in GetToken,
-                    // which also logs out.
-                    authResult = _app.AcquireTokenSilent(_settings.Scopes, result.FirstOrDefault()).ExecuteAsync().Result;
+                    // With _forceLogin a failed silent attempt falls through to the interactive
+                    // sign-in. Otherwise MsalUiRequiredException is caught below and other MSAL
+                    // failures reach the catch in GetToken; both log out.
+                    try
+                    {
+                        authResult = await _app.AcquireTokenSilent(_settings.Scopes, result.FirstOrDefault()).ExecuteAsync();
+                    }
+                    catch (MsalException) when (_forceLogin)
+                    {
+                    }
                 }
                 if (_forceLogin && _login != null)
                 {
@@ -202,7 +209,7 @@ namespace Belrinor.Hub.Sdk.OpenIdConnectAuth
             // Without a path the cache is kept only in memory and is lost when the process ends.
             if (!string.IsNullOrEmpty(_cacheFilePath))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(_cacheFilePath)); // Ensure directory exists
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_cacheFilePath))); // Ensure directory exists
                 EnableSerialization(app.UserTokenCache);
             }
 

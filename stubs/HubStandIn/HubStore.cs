@@ -53,6 +53,17 @@ public class HubStore
         return token;
     }
 
+    /// <summary>
+    /// Refuses the user's refresh tokens from now on, as the sign-in service does once a sign-in is
+    /// revoked.
+    /// </summary>
+    public void RevokeRefreshTokens(string user)
+    {
+        lock (_refreshTokens)
+            foreach (var token in _refreshTokens.Where(t => t.Value == user).Select(t => t.Key).ToList())
+                _refreshTokens.Remove(token);
+    }
+
     public string UserOfRefreshToken(string token)
     {
         lock (_refreshTokens) return token != null && _refreshTokens.TryGetValue(token, out var user) ? user : null;
