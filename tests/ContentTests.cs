@@ -1,3 +1,4 @@
+using System.Globalization;
 using Belrinor.Hub.Sdk.Api;
 using Belrinor.Hub.Sdk.Api.Data;
 using EnumerationOptions = Belrinor.Hub.Sdk.Api.Helpers.EnumerationOptions;
@@ -101,6 +102,7 @@ public class ContentTests
         var a = await Upload(settings, token, "c.jpg", new byte[10]);
 
         var id = await content.CreateCollection(token, "beach");
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         await content.AddContentToCollection(token, a, id, 0.5, 2, "alias");
         await content.RenameCollection(token, id, "coast");
         var collection = await content.GetCollection(token, id);
@@ -185,8 +187,8 @@ public class ContentTests
         await Assert.ThrowsAsync<MxHubConnectionException>(() => new ContentApiWrapper(new Api.Settings { ApiHostName = "localhost:1" }).GetContentInfo(token, 1));
         var refused = await Assert.ThrowsAsync<MxHubApiException>(() => content.GetStorageInfo("not-a-token"));
         Assert.Equal(System.Net.HttpStatusCode.Unauthorized, refused.StatusCode);
-        var wrapped = await Assert.ThrowsAsync<MxAssetException>(() => content.GetCollectionSet(token, 999999));
-        Assert.Equal(System.Net.HttpStatusCode.NotFound, Assert.IsType<MxHubApiException>(wrapped.InnerException).StatusCode);
+        var missing = await Assert.ThrowsAsync<MxHubApiException>(() => content.GetCollectionSet(token, 999999));
+        Assert.Equal(System.Net.HttpStatusCode.NotFound, missing.StatusCode);
         await Assert.ThrowsAsync<MxHubApiException>(() => content.CreateCollection(token, ""));
     }
 }

@@ -624,8 +624,8 @@ namespace Belrinor.Hub.Sdk.Api
 			request
 				.AddHeader("Authorization", "Bearer " + authcode)
 				.AddQueryParameter("contentid", contentId.ToString())
-				.AddQueryParameter("clipstart", clipstart.ToString())
-				.AddQueryParameter("clipend", clipend.ToString())
+				.AddQueryParameter("clipstart", clipstart.ToString(System.Globalization.CultureInfo.InvariantCulture))
+				.AddQueryParameter("clipend", clipend.ToString(System.Globalization.CultureInfo.InvariantCulture))
 				.AddQueryParameter("namenalias", namenalias.ToString())
 			;
 
@@ -782,9 +782,8 @@ namespace Belrinor.Hub.Sdk.Api
 			request.Method = Method.GET;
 			request.AddHeader("Authorization", "Bearer " + authcode);
 
-			// This try block also encloses the status switch. As a result,
-			// MxHubConnectionException and MxHubApiException thrown below reach the caller wrapped
-			// in MxAssetException, with the original as InnerException.
+			// This try block also encloses the status switch; MxHubConnectionException and
+			// MxHubApiException thrown below pass through unwrapped, as from the other calls.
 			try
 			{
 				RestResponse response = await restClient.ExecuteAsync(request, cancellationToken) as RestResponse;
@@ -800,7 +799,7 @@ namespace Belrinor.Hub.Sdk.Api
 
 				throw new MxHubApiException(response, response.ToString());
 			}
-			catch (Exception ex)
+			catch (Exception ex) when (ex is not MxHubConnectionException && ex is not MxHubApiException)
 			{
 				throw new MxAssetException(ex.Message, ex);
 			}

@@ -2,6 +2,7 @@
 // endpoint that 002_BelrinorHubSdkApi calls, and the api/... paths of the local API host, answering
 // for the user of the bearer token that the sign-in stand-in issued (401 otherwise). Results are
 // computed from what the store holds.
+using System.Globalization;
 using System.Text;
 using System.Text.Json;
 
@@ -163,7 +164,7 @@ static class HubApi
             if (!r.User.Collections.TryGetValue(r.Id, out var col) || !r.User.Contents.ContainsKey(contentId))
                 return Results.NotFound();
             col.Entries.RemoveAll(e => e.ContentId == contentId);
-            col.Entries.Add(new Entry(contentId, r.Q("namenalias"), double.Parse(r.Q("clipstart") ?? "0"), double.Parse(r.Q("clipend") ?? "0")));
+            col.Entries.Add(new Entry(contentId, r.Q("namenalias"), double.Parse(r.Q("clipstart") ?? "0", CultureInfo.InvariantCulture), double.Parse(r.Q("clipend") ?? "0", CultureInfo.InvariantCulture)));
             col.Changed = DateTime.UtcNow;
             return Results.Ok();
         });
@@ -291,9 +292,9 @@ static class HubApi
             : Results.NoContent());
         On(app, "POST", "core/v1/Agreement", r =>
         {
-            using var json = JsonDocument.Parse(r.Body);
-            // The body may come as a JSON string that holds the object.
-            using var post = json.RootElement.ValueKind == JsonValueKind.String ? JsonDocument.Parse(json.RootElement.GetString()) : JsonDocument.Parse(r.Body);
+            using var post = JsonDocument.Parse(r.Body);
+            if (post.RootElement.ValueKind != JsonValueKind.Object)
+                return Results.BadRequest("the confirmation must be a JSON object");
             var textId = post.RootElement.TryGetProperty("agreementTextId", out var t) ? t.GetString() : null;
             if (textId == null || !AgreementTexts.Keys.Any(l => "text-" + l == textId))
                 return Results.BadRequest("unknown agreement text");
