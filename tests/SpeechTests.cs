@@ -89,6 +89,7 @@ public class SpeechTests
         var refused = await Assert.ThrowsAsync<Exception>(() => stranger.Connect(CancellationToken.None));
         Assert.Equal("Error Connecting", refused.Message);
         Assert.Equal(System.Net.HttpStatusCode.Unauthorized, Assert.IsType<HttpRequestException>(refused.InnerException).StatusCode);
+        stranger.Dispose();
     }
 
     [Fact]

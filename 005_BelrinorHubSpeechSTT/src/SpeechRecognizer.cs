@@ -125,18 +125,22 @@ namespace Belrinor.Hub.Speech.STT
                 };
 
                 SessionStarted += sessionStartedHandler;
-                
-                await connection!.SendAsync("StartSpeechRecognition", audioConfig, productConfig);
-
-                // Wait for the 'SessionStarted' event or timeout.
-                if (await Task.WhenAny(sessionStartedTaskSource.Task, Task.Delay(TimeSpan.FromSeconds(30))) != sessionStartedTaskSource.Task)
+                try
                 {
-                    // Reached when 30 seconds pass without SessionStarted. The caller sees a
-                    // TimeoutException as the inner exception.
-                    throw new TimeoutException("SessionStarted event not received.");
-                }
+                    await connection!.SendAsync("StartSpeechRecognition", audioConfig, productConfig);
 
-                SessionStarted -= sessionStartedHandler;
+                    // Wait for the 'SessionStarted' event or timeout.
+                    if (await Task.WhenAny(sessionStartedTaskSource.Task, Task.Delay(TimeSpan.FromSeconds(30))) != sessionStartedTaskSource.Task)
+                    {
+                        // Reached when 30 seconds pass without SessionStarted. The caller sees a
+                        // TimeoutException as the inner exception.
+                        throw new TimeoutException("SessionStarted event not received.");
+                    }
+                }
+                finally
+                {
+                    SessionStarted -= sessionStartedHandler;
+                }
             }
             catch (Exception ex)
             {
@@ -181,7 +185,7 @@ namespace Belrinor.Hub.Speech.STT
         protected virtual void Dispose(bool disposing)
         {
             // The disposed flag is set only after stop and dispose succeed, so if either throws, a
-            // later Dispose call tries again.
+            // later Dispose call tries again. Stop is sent only over a connected hub.
             if (!disposed)
             {
                 // From the finalizer, disposing is false and no network calls are made.
@@ -189,7 +193,8 @@ namespace Belrinor.Hub.Speech.STT
                 {
                     try
                     {
-                        StopContinuousRecognition().GetAwaiter().GetResult();
+                        if (GetConnectionState() == ConnectionState.Connected)
+                            StopContinuousRecognition().GetAwaiter().GetResult();
                         connection?.DisposeAsync().GetAwaiter().GetResult();
                     }
                     catch (Exception ex)
